@@ -266,7 +266,7 @@ namespace CATScanner
             {
                 // When no folder is saved, the default is under the user's Documents folder. It is
                 // not saved here, only in SetDictionaryDirectory.
-                DictionaryDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\CATScanner\\Dictionaries";
+                DictionaryDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "CATScanner", "Dictionaries");
             }
             CheckDictionaryDirectory();
         }
