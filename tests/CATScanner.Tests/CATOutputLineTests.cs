@@ -17,7 +17,7 @@ namespace CATScanner.Tests
         [Theory]
         [InlineData("cat, cat's (Cat) cats bobcat", "\"cat\"", 3)]
         [InlineData("running Run. runs rerun", "\"run*\"", 3)]
-        [InlineData("Thank you! thank me, \"thank you\" thank", "\"thank you\"", 2)]
+        [InlineData("Thank you! thank me, \"thank you\" nothank youth thank", "\"thank you\"", 3)]
         [InlineData("good goodness", "\"good\"", 1)]
         [InlineData("good goodness", "\"good\"\r\n\"goo*\"", 2)]
         public void CountsWordsThatMatchAnEntryOnceEach(string text, string entries, int count)
