@@ -68,10 +68,11 @@ namespace CATScanner.Tests
             Assert.Equal(new[] { "Negative", "Positive" }, header.Skip(4).OrderBy(h => h));
             Assert.Equal(3, lines.Length);
             var rows = lines.Skip(1).Select(l => header.Zip(l, (h, v) => new { h, v }).ToDictionary(p => p.h, p => p.v)).ToArray();
+            var columns = new[] { "Index_Text", "Total_Words", "Total_Characters", "Positive", "Negative" };
             Assert.EndsWith("a.txt", rows[0]["Filename"]);
-            Assert.Equal(new[] { "doc one", "8", "28", "3", "0" }, new[] { "Index_Text", "Total_Words", "Total_Characters", "Positive", "Negative" }.Select(h => rows[0][h]));
+            Assert.Equal(new[] { "doc one", "8", "28", "3", "0" }, columns.Select(h => rows[0][h]));
             Assert.EndsWith("b.txt", rows[1]["Filename"]);
-            Assert.Equal(new[] { "", "6", "23", "0", "3" }, new[] { "Index_Text", "Total_Words", "Total_Characters", "Positive", "Negative" }.Select(h => rows[1][h]));
+            Assert.Equal(new[] { "", "6", "23", "0", "3" }, columns.Select(h => rows[1][h]));
         }
     }
 }
