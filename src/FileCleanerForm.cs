@@ -478,13 +478,21 @@ namespace CATScanner
                     }
                     catch (FileNotFoundException)
                     {
-                        // These two cases are logged and counted instead of thrown. A non-zero
+                        // These cases are logged and counted instead of thrown. A non-zero
                         // count after the loop keeps the backup folders on disk.
                         this.Error("Backup file not found.");
                     }
                     catch (DirectoryNotFoundException)
                     {
                         this.Error("Backup folder not found.");
+                    }
+                    catch (UnauthorizedAccessException)
+                    {
+                        this.Error("Access denied.");
+                    }
+                    catch (IOException)
+                    {
+                        this.Error("File in use.");
                     }
                 }
             }
@@ -607,6 +615,14 @@ namespace CATScanner
                     {
                         this.Error("Folder not found.");
                     }
+                    catch (UnauthorizedAccessException)
+                    {
+                        this.Error("Access denied.");
+                    }
+                    catch (IOException)
+                    {
+                        this.Error("File in use.");
+                    }
                 }
                 else
                 {
@@ -657,15 +673,30 @@ namespace CATScanner
                     {
                         this.Error("Folder not found.");
                     }
+                    catch (UnauthorizedAccessException)
+                    {
+                        this.Error("Access denied.");
+                    }
+                    catch (IOException)
+                    {
+                        this.Error("File in use.");
+                    }
                 }
                 else
                 {
-                    // A restore is only requested when the stop lands between files during
-                    // cleaning. A stop during the backup phase leaves this false, so Stop only
-                    // deletes backup folders and copies nothing back.
+                    // A restore is requested whenever the stop lands during cleaning. A stop
+                    // during the backup phase leaves this false, so Stop only deletes backup
+                    // folders and copies nothing back.
                     this.NeedsRestore = true;
                     break;
                 }
+            }
+
+            // A stop confirmed while the last file was being cleaned ends the loop without
+            // reaching the branch above, yet that file has been cleaned.
+            if (this.StopFlag)
+            {
+                this.NeedsRestore = true;
             }
         }
 

@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -19,9 +19,27 @@ namespace CATScanner.Tests
 
         private static string Clean(FileCleanerForm form, params string[] files)
         {
+            return Clean(form, null, null, files);
+        }
+
+        /// <summary>
+        /// Cleans the files, running the action once when the log reaches the line, as a click or another program would then.
+        /// </summary>
+        private static string Clean(FileCleanerForm form, string line, Action action, params string[] files)
+        {
+            var log = (TextBox)Forms.Get(form, "log");
+            EventHandler reached = null;
+            reached = (sender, e) =>
+            {
+                if (!log.Text.EndsWith(line)) return;
+                log.TextChanged -= reached;
+                action();
+            };
+            if (line != null) log.TextChanged += reached;
             Forms.Set(form, "FileNames", files.ToList());
             Forms.Call(form, "Clean");
-            return ((TextBox)Forms.Get(form, "log")).Text;
+            Assert.False((bool)Forms.Get(form, "Running"));
+            return log.Text;
         }
 
         [Fact]
@@ -41,21 +59,20 @@ namespace CATScanner.Tests
             }
         }
 
-        [Fact]
-        public void StopAfterCleaningRestoresTheOriginalsAndRemovesBackup()
+        [Theory]
+        [InlineData("Cleaning a.txt...")]
+        [InlineData("Cleaning b.txt...")]
+        public void StopDuringCleaningRestoresTheOriginalsAndRemovesBackup(string line)
         {
             var a = Write("a.txt", "r\u00e9sum\u00e9");
             var b = Write("b.txt", "na\u00efve");
             var originals = new[] { File.ReadAllBytes(a), File.ReadAllBytes(b) };
             using (var form = new FileCleanerForm())
             {
-                Clean(form, a, b);
-                Forms.Set(form, "FileNames", new List<string> { a, b });
-                Forms.Set(form, "NeedsRestore", true);
-                Forms.Call(form, "Stop");
+                var log = Clean(form, line, () => Forms.Answer(() => Forms.Call(form, "stopButton_Click", null, EventArgs.Empty), "Yes"), a, b);
                 Assert.Equal(originals, new[] { File.ReadAllBytes(a), File.ReadAllBytes(b) });
                 Assert.False(Directory.Exists(Path.Combine(folder, "Backup")));
-                Assert.EndsWith("Cleaning Successfully Stopped.", ((TextBox)Forms.Get(form, "log")).Text);
+                Assert.EndsWith("Cleaning Successfully Stopped.", log);
             }
         }
 
@@ -69,6 +86,26 @@ namespace CATScanner.Tests
                 var log = Clean(form, Path.Combine(folder, "missing.txt"), b);
                 Assert.Contains("ERROR - File not found.", log);
                 Assert.Contains("Clean aborted because not all files could be backed up.", log);
+                Assert.Equal(original, File.ReadAllBytes(b));
+            }
+        }
+
+        [Theory]
+        [InlineData("Backing Up b.txt...", "caf\u00e9", "Clean aborted because not all files could be backed up.")]
+        [InlineData("Cleaning b.txt...", "caf", "Clean finshed, but experienced 1 errors. See log for details.")]
+        public void AFileLockedByAnotherProgramIsLoggedAndCounted(string line, string cleanedA, string end)
+        {
+            var a = Write("a.txt", "caf\u00e9");
+            var b = Write("b.txt", "na\u00efve");
+            var original = File.ReadAllBytes(b);
+            FileStream locked = null;
+            using (var form = new FileCleanerForm())
+            {
+                var log = Clean(form, line, () => locked = File.Open(b, FileMode.Open, FileAccess.Read, FileShare.None), a, b);
+                locked.Dispose();
+                Assert.Contains(line + "ERROR - File in use.", log);
+                Assert.EndsWith(end, log.TrimEnd());
+                Assert.Equal(cleanedA, File.ReadAllText(a));
                 Assert.Equal(original, File.ReadAllBytes(b));
             }
         }

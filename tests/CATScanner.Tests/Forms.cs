@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -37,6 +39,28 @@ namespace CATScanner.Tests
             var field = target.GetType().GetField(name, Members);
             if (field != null) field.SetValue(target, value);
             else target.GetType().GetProperty(name, Members).SetValue(target, value);
+        }
+
+        /// <summary>
+        /// Runs the action, clicking in each message box that it opens the next of the buttons; returns how many opened.
+        /// </summary>
+        public static int Answer(Action action, params string[] buttons)
+        {
+            var answered = 0;
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        box.Controls.OfType<Button>().Single(b => b.Text == buttons[answered]).PerformClick();
+                        answered++;
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return answered;
         }
 
         public static string NewFolder()
