@@ -187,8 +187,22 @@ namespace CATScanner
                 
                 content += word;
             }
-            // ASCII encoding turns every non-ASCII character into '?'.
-            File.WriteAllText(path, content, Encoding.ASCII);
+            // ASCII encoding turns every non-ASCII character into '?'. A failed write is logged on
+            // its own line and counted, so Generate still ends the run.
+            try
+            {
+                File.WriteAllText(path, content, Encoding.ASCII);
+            }
+            catch (UnauthorizedAccessException)
+            {
+                WriteLine(string.Empty);
+                Error("Access denied. Could not write to file.");
+            }
+            catch (IOException)
+            {
+                WriteLine(string.Empty);
+                Error("Could not write to file. Check that the file is not currently in use.");
+            }
         }
 
         private void Generate()
@@ -243,7 +257,6 @@ namespace CATScanner
         private void Stop()
         {
             WriteLine("Stopping the active word list generation.");
-            this.ErrorCount = 0;
             this.ResetSelectedFiles();
             if (this.ErrorCount == 0)
                 WriteLine("Successfully Stopped.");
@@ -341,13 +354,20 @@ namespace CATScanner
                     }
                     catch (FileNotFoundException)
                     {
-                        // Only missing files or folders are logged and counted; other exceptions
-                        // are not caught here.
+                        // Missing, unreadable and locked files are logged and counted.
                         Error("File not found.");
                     }
                     catch (DirectoryNotFoundException)
                     {
                         Error("Folder not found.");
+                    }
+                    catch (UnauthorizedAccessException)
+                    {
+                        Error("Access denied.");
+                    }
+                    catch (IOException)
+                    {
+                        Error("File in use.");
                     }
 
                 }
