@@ -224,16 +224,25 @@ namespace CATScanner
             var assembly = GetType().Assembly;
             var dictionaryFile = TemplateDictionary;
             var dictionarySavePath = Path.Combine(DictionaryDirectory, dictionaryFile);
-            var dictionaryFileStream = assembly.GetManifestResourceStream("CATScanner.Dictionaries." + TemplateDictionary);
-            // File.Create overwrites any template already in the folder. An empty
-            // DictionaryDirectory makes the path relative to the current directory.
-            var fileStream = File.Create(dictionarySavePath);
-            dictionaryFileStream.CopyTo(fileStream);
-            dictionaryFileStream.Position = fileStream.Position = 0;
-            fileStream.Flush();
-            fileStream.Close();
-            dictionaryFileStream.Close();
-            LoadDictionaries();
+            try
+            {
+                using (var dictionaryFileStream = assembly.GetManifestResourceStream("CATScanner.Dictionaries." + TemplateDictionary))
+                // File.Create overwrites any template already in the folder. An empty
+                // DictionaryDirectory makes the path relative to the current directory.
+                using (var fileStream = File.Create(dictionarySavePath))
+                {
+                    dictionaryFileStream.CopyTo(fileStream);
+                    dictionaryFileStream.Position = fileStream.Position = 0;
+                    fileStream.Flush();
+                    fileStream.Close();
+                    dictionaryFileStream.Close();
+                }
+                LoadDictionaries();
+            }
+            catch (Exception exception)
+            {
+                MessageBox.Show("Error: Could not generate template dictionary because " + exception);
+            }
         }
 
         private void EditDictionary(object sender, EventArgs e)
@@ -349,9 +358,9 @@ namespace CATScanner
             // says yes or no, so a "No" is remembered. It is only cleared by
             // SetDictionaryDirectory, and it is saved when that method calls Settings.Save.
             var installed = Settings.Default.DictionariesInstalled;
-            // This check runs even when the user declined to create the folder. In that case every
-            // default counts as missing.
-            if (MissingDictionaries(DictionaryDirectory) && !installed)
+            // The defaults are offered only when the folder exists, so declining to create it skips
+            // the offer until the folder is there.
+            if (Directory.Exists(DictionaryDirectory) && MissingDictionaries(DictionaryDirectory) && !installed)
             {
                 var response = MessageBox.Show("The current dictionary folder is missing some of the default dictionaries.\n\nCurrent dictionary folder:\n" +
                     DictionaryDirectory + "\n\nCreate default dictionaries now?",
@@ -624,13 +633,17 @@ namespace CATScanner
             }
             try
             {
-                // The whole CSV is built in memory first and written in one call. Only IOException
-                // is caught and logged; other write errors reach the caller.
+                // The whole CSV is built in memory first and written in one call. A locked or
+                // read-only file is logged; other write errors reach the caller.
                 File.WriteAllText(path, body);
             }
             catch (IOException)
             {
                 Error("Could not write to file. Check that the file is not currently in use.");
+            }
+            catch (UnauthorizedAccessException)
+            {
+                Error("Access denied. Could not write to file.");
             }
         }
 
@@ -640,9 +653,6 @@ namespace CATScanner
         private void Stop()
         {
             WriteLine("Stopping the active word list generation.");
-            // The error count is reset before the check just below, so the check always finds zero
-            // and "Successfully Stopped." is always written.
-            ErrorCount = 0;
             ResetSelectedFiles();
             if (ErrorCount == 0) WriteLine("Successfully Stopped.");
             else WriteLine("Stopped, but experienced " + ErrorCount + " errors. See log for details.");
@@ -713,6 +723,9 @@ namespace CATScanner
         private List<CATOutputLine> AnalyzeUsingSelectedFiles()
         {
             AnalysisResluts = new List<CATOutputLine>();
+            // The checked dictionaries are taken once, so every row has the header's columns even
+            // if the checks change while DoEvents runs.
+            var dictionaries = dictionarySelectionBox.CheckedItems.Cast<CATDictionary>().ToList();
             foreach (var filename in FileNames)
             {
                 if (!StopFlag)
@@ -726,10 +739,9 @@ namespace CATScanner
                     {
                         var textData = File.ReadAllText(filename);
                         // Each selected file becomes one output row built from its path and the
-                        // dictionaries checked at this moment, so changing the checks while a run
-                        // is in progress affects the rows that follow. The text read on the line
-                        // above is not handed on.
-                        AnalysisResluts.Add(new CATOutputLine(filename, dictionarySelectionBox.CheckedItems.Cast<CATDictionary>().ToList()));
+                        // dictionaries checked when the run began. The text read on the line above
+                        // is not handed on.
+                        AnalysisResluts.Add(new CATOutputLine(filename, dictionaries));
                         // If a stop arrived while the line was being built, the log line is left
                         // without " DONE".
                         if (!StopFlag) FinishLine();
@@ -741,6 +753,14 @@ namespace CATScanner
                     catch (DirectoryNotFoundException)
                     {
                         Error("Folder not found.");
+                    }
+                    catch (UnauthorizedAccessException)
+                    {
+                        Error("Access denied.");
+                    }
+                    catch (IOException)
+                    {
+                        Error("File in use.");
                     }
                 }
                 else break;

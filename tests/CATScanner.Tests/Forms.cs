@@ -41,6 +41,11 @@ namespace CATScanner.Tests
             else target.GetType().GetProperty(name, Members).SetValue(target, value);
         }
 
+        public static object Settings
+        {
+            get { return typeof(CATScannerForm).Assembly.GetType("CATScanner.Properties.Settings").GetProperty("Default").GetValue(null); }
+        }
+
         /// <summary>
         /// Runs the action, clicking in each message box that it opens the next of the buttons; returns how many opened.
         /// </summary>

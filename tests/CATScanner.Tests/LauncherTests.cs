@@ -12,8 +12,7 @@ namespace CATScanner.Tests
         {
             // Text Analysis prompts on Load unless its default folder exists and the defaults were offered.
             Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "CATScanner", "Dictionaries"));
-            var settings = typeof(CATScannerForm).Assembly.GetType("CATScanner.Properties.Settings").GetProperty("Default").GetValue(null);
-            Forms.Set(settings, "DictionariesInstalled", true);
+            Forms.Set(Forms.Settings, "DictionariesInstalled", true);
             using (var launcher = new CATScannerForm())
             {
                 launcher.Show();

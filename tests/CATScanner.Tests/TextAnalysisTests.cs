@@ -48,6 +48,17 @@ namespace CATScanner.Tests
         }
 
         [Fact]
+        public void AMissingFolderThatTheUserWillNotCreateGetsNoDictionaries()
+        {
+            var missing = Path.Combine(folder, "missing");
+            Forms.Set(form, "DictionaryDirectory", missing);
+            Forms.Set(Forms.Settings, "DictionariesInstalled", false);
+            Assert.Equal(1, Forms.Answer(() => Forms.Call(form, "CheckDictionaryDirectory"), "No", "Yes"));
+            Assert.Equal(1, Forms.Answer(() => Forms.Call(form, "GenerateTemplateDictionary", null, EventArgs.Empty), "OK"));
+            Assert.False(Directory.Exists(missing));
+        }
+
+        [Fact]
         public void AnalysisWritesTheHeaderAndOneRowAFile()
         {
             Forms.Call(form, "InstallDefaultDictionaries", folder);
@@ -73,6 +84,23 @@ namespace CATScanner.Tests
             Assert.Equal(new[] { "doc one", "8", "28", "3", "0" }, columns.Select(h => rows[0][h]));
             Assert.EndsWith("b.txt", rows[1]["Filename"]);
             Assert.Equal(new[] { "", "6", "23", "0", "3" }, columns.Select(h => rows[1][h]));
+        }
+
+        [Fact]
+        public void ALockedTextFileIsLoggedAndLeftOut()
+        {
+            var a = Path.Combine(folder, "a.txt");
+            var b = Path.Combine(folder, "b.txt");
+            File.WriteAllText(a, "one");
+            File.WriteAllText(b, "two words");
+            Forms.Set(form, "FileNames", new List<string> { a, b });
+            using (File.Open(a, FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                var rows = (List<CATOutputLine>)Forms.Call(form, "AnalyzeUsingSelectedFiles");
+                Assert.Equal(2, rows.Single().NumberOfWords);
+            }
+            Assert.Contains("Analyzing a.txt...\r\nERROR - File in use.", ((TextBox)Forms.Get(form, "log")).Text);
+            Assert.Equal(1, Forms.Get(form, "ErrorCount"));
         }
     }
 }
