@@ -156,7 +156,7 @@ namespace CATScanner
             public CATDictionaryEntry(string word)
             {
                 word = word.Trim();
-                this.Malformed = !word.StartsWith('\"'.ToString()) || !word.EndsWith('\"'.ToString());
+                this.Malformed = word.Length < 2 || !word.StartsWith('\"'.ToString()) || !word.EndsWith('\"'.ToString());
 
                 if (!this.Malformed)
                 {
