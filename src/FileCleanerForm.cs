@@ -684,16 +684,13 @@ namespace CATScanner
                 }
                 else
                 {
-                    // A restore is requested whenever the stop lands during cleaning. A stop
-                    // during the backup phase leaves this false, so Stop only deletes backup
-                    // folders and copies nothing back.
-                    this.NeedsRestore = true;
                     break;
                 }
             }
 
-            // A stop confirmed while the last file was being cleaned ends the loop without
-            // reaching the branch above, yet that file has been cleaned.
+            // A restore is requested whenever the stop lands during cleaning, also while the
+            // last file was being cleaned. A stop during the backup phase never gets here and
+            // leaves this false, so Stop only deletes backup folders and copies nothing back.
             if (this.StopFlag)
             {
                 this.NeedsRestore = true;
