@@ -52,7 +52,7 @@ namespace CATScanner
             this.Menu.MenuItems.Add(new MenuItem("File", cleanMenuItems) { Name = "File" });
             this.Menu.MenuItems.Add(new MenuItem("Help",helpMenuItems));
 
-            // These start empty so EnableDiableCleanButton and the loops can run before any
+            // These start empty so EnableDisableCleanButton and the loops can run before any
             // selection is made.
             this.FileNames = new List<string>();
             this.OutputLog = new List<string>();
@@ -270,7 +270,7 @@ namespace CATScanner
                 }
             }
 
-            this.EnableDiableCleanButton();
+            this.EnableDisableCleanButton();
         }
 
         /// <summary>
@@ -310,7 +310,7 @@ namespace CATScanner
                 }
             }
 
-            this.EnableDiableCleanButton();
+            this.EnableDisableCleanButton();
         }
 
         /// <summary>
@@ -435,7 +435,7 @@ namespace CATScanner
         /// <summary>
         /// Checks if the cleaning button should be enabled or disabled.
         /// </summary>
-        private void EnableDiableCleanButton()
+        private void EnableDisableCleanButton()
         {
             // Clean is enabled only when at least one file is selected. An empty folder leaves it
             // disabled.
@@ -526,7 +526,7 @@ namespace CATScanner
             // dialog is never changed in place.
             this.FileNames = new List<string>();
             this.selectedFiles.Items.Clear();
-            this.EnableDiableCleanButton();
+            this.EnableDisableCleanButton();
         }
 
         /// <summary>

@@ -137,7 +137,7 @@ namespace CATScanner
                 }
             }
 
-            this.EnableDiableGenerateButton();
+            this.EnableDisableGenerateButton();
         }
 
         // "Generate from Individual FIles" menu option
@@ -171,7 +171,7 @@ namespace CATScanner
                     MessageBox.Show("Error: Could not open file because " + ex);
                 }
             }
-            this.EnableDiableGenerateButton();
+            this.EnableDisableGenerateButton();
         }
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace CATScanner
         }
 
         // Disables the generate button if the current selections are not valid
-        private void EnableDiableGenerateButton()
+        private void EnableDisableGenerateButton()
         {
             if (FileNames.Any())
             {
@@ -296,7 +296,7 @@ namespace CATScanner
         {
             this.FileNames = new List<string>();
             this.selectedFiles.Items.Clear();
-            EnableDiableGenerateButton();
+            EnableDisableGenerateButton();
         }
 
         /// <summary>

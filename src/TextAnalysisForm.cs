@@ -33,7 +33,7 @@ namespace CATScanner
         private string DirectoryPath;
         private bool Running;
         private string DictionaryDirectory;
-        private List<CATOutputLine> AnalysisResluts;
+        private List<CATOutputLine> AnalysisResults;
         private const int CommonWordCount = 3;
 
         public const string DictionaryFolder = "CATScanner.Dictionaries";
@@ -211,7 +211,7 @@ namespace CATScanner
             this.DirectoryPath = string.Empty;
             this.Running = false;
             this.DictionaryDirectory = string.Empty;
-            this.AnalysisResluts = new List<CATOutputLine>();
+            this.AnalysisResults = new List<CATOutputLine>();
         }
 
         private void GetAdditionalDictionaries(object sender, EventArgs e)
@@ -523,7 +523,7 @@ namespace CATScanner
                     MessageBox.Show("Error: Could not open directory because " + exception);
                 }
             }
-            EnableDiableAnalysisButton();
+            EnableDisableAnalysisButton();
         }
 
         private void AnalyzeFromIndividualFiles(object sender, EventArgs e)
@@ -555,7 +555,7 @@ namespace CATScanner
                     MessageBox.Show("Error: Could not open file because " + exception);
                 }
             }
-            EnableDiableAnalysisButton();
+            EnableDisableAnalysisButton();
         }
 
         /// <summary>
@@ -670,7 +670,7 @@ namespace CATScanner
         /// <summary>
         /// Enables the analysis button if there is at least one file to analyze.
         /// </summary>
-        private void EnableDiableAnalysisButton()
+        private void EnableDisableAnalysisButton()
         {
             if (FileNames.Any())
             {
@@ -688,7 +688,7 @@ namespace CATScanner
         {
             FileNames = new List<string>();
             selectedFiles.Items.Clear();
-            EnableDiableAnalysisButton();
+            EnableDisableAnalysisButton();
         }
         /// <summary>
         /// Writes a new, unfinished log line.
@@ -722,7 +722,7 @@ namespace CATScanner
         /// </summary>
         private List<CATOutputLine> AnalyzeUsingSelectedFiles()
         {
-            AnalysisResluts = new List<CATOutputLine>();
+            AnalysisResults = new List<CATOutputLine>();
             // The checked dictionaries are taken once, so every row has the header's columns even
             // if the checks change while DoEvents runs.
             var dictionaries = dictionarySelectionBox.CheckedItems.Cast<CATDictionary>().ToList();
@@ -741,7 +741,7 @@ namespace CATScanner
                         // Each selected file becomes one output row built from its path and the
                         // dictionaries checked when the run began. The text read on the line above
                         // is not handed on.
-                        AnalysisResluts.Add(new CATOutputLine(filename, dictionaries));
+                        AnalysisResults.Add(new CATOutputLine(filename, dictionaries));
                         // If a stop arrived while the line was being built, the log line is left
                         // without " DONE".
                         if (!StopFlag) FinishLine();
@@ -765,7 +765,7 @@ namespace CATScanner
                 }
                 else break;
             }
-            return AnalysisResluts;
+            return AnalysisResults;
         }
 
         private void stopButton_Click(object sender, EventArgs e)
