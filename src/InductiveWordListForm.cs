@@ -20,7 +20,7 @@ namespace CATScanner
 
         private IContainer components = null;
 
-        private System.Windows.Forms.Button analyzeButton;
+        private System.Windows.Forms.Button generateButton;
 
         private System.Windows.Forms.ListBox selectedFiles;
         private System.Windows.Forms.TextBox log;
@@ -219,7 +219,7 @@ namespace CATScanner
             {
                 // Controls are locked before the run because DoEvents lets clicks through mid-run;
                 // Stop stays the only active control.
-                this.analyzeButton.Enabled = false;
+                this.generateButton.Enabled = false;
                 this.stopButton.Enabled = true;
                 this.Menu.MenuItems["File"].Enabled = false;
 
@@ -283,11 +283,11 @@ namespace CATScanner
         {
             if (FileNames.Any())
             {
-                this.analyzeButton.Enabled = true;
+                this.generateButton.Enabled = true;
             }
             else
             {
-                this.analyzeButton.Enabled = false;
+                this.generateButton.Enabled = false;
             }
         }
 
@@ -574,7 +574,7 @@ namespace CATScanner
         }
         private void InitializeComponent()
         {
-            this.analyzeButton = new System.Windows.Forms.Button();
+            this.generateButton = new System.Windows.Forms.Button();
             this.selectedFiles = new System.Windows.Forms.ListBox();
             this.log = new System.Windows.Forms.TextBox();
             this.logLabel = new System.Windows.Forms.Label();
@@ -582,16 +582,16 @@ namespace CATScanner
             this.stopButton = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
-            // analyzeButton
+            // generateButton
             // 
-            this.analyzeButton.Enabled = false;
-            this.analyzeButton.Location = new System.Drawing.Point(458, 71);
-            this.analyzeButton.Name = "analyzeButton";
-            this.analyzeButton.Size = new System.Drawing.Size(75, 23);
-            this.analyzeButton.TabIndex = 0;
-            this.analyzeButton.Text = "Generate";
-            this.analyzeButton.UseVisualStyleBackColor = true;
-            this.analyzeButton.Click += new System.EventHandler(this.generateButton_Click);
+            this.generateButton.Enabled = false;
+            this.generateButton.Location = new System.Drawing.Point(458, 71);
+            this.generateButton.Name = "generateButton";
+            this.generateButton.Size = new System.Drawing.Size(75, 23);
+            this.generateButton.TabIndex = 0;
+            this.generateButton.Text = "Generate";
+            this.generateButton.UseVisualStyleBackColor = true;
+            this.generateButton.Click += new System.EventHandler(this.generateButton_Click);
             // 
             // selectedFiles
             // 
@@ -654,7 +654,7 @@ namespace CATScanner
             this.Controls.Add(this.logLabel);
             this.Controls.Add(this.log);
             this.Controls.Add(this.selectedFiles);
-            this.Controls.Add(this.analyzeButton);
+            this.Controls.Add(this.generateButton);
             this.FormBorderStyle = FormBorderStyle.FixedSingle;
             this.MaximumSize = new System.Drawing.Size(561, 320);
             this.MinimumSize = new System.Drawing.Size(561, 320);

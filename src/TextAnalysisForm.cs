@@ -21,7 +21,7 @@ namespace CATScanner
         private System.Windows.Forms.Label selectionLabel;
         private System.Windows.Forms.Button stopButton;
         private System.Windows.Forms.CheckedListBox dictionarySelectionBox;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label dictionaryLabel;
         private System.Windows.Forms.Button refreshButton;
         private System.ComponentModel.IContainer components = null;
 
@@ -60,7 +60,7 @@ namespace CATScanner
             this.selectionLabel = new System.Windows.Forms.Label();
             this.stopButton = new System.Windows.Forms.Button();
             this.dictionarySelectionBox = new System.Windows.Forms.CheckedListBox();
-            this.label1 = new System.Windows.Forms.Label();
+            this.dictionaryLabel = new System.Windows.Forms.Label();
             this.refreshButton = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
@@ -136,14 +136,14 @@ namespace CATScanner
             this.dictionarySelectionBox.CheckOnClick = true;
 
             // 
-            // label1
+            // dictionaryLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(12, 123);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(96, 13);
-            this.label1.TabIndex = 7;
-            this.label1.Text = "Dictionaries to Use";
+            this.dictionaryLabel.AutoSize = true;
+            this.dictionaryLabel.Location = new System.Drawing.Point(12, 123);
+            this.dictionaryLabel.Name = "dictionaryLabel";
+            this.dictionaryLabel.Size = new System.Drawing.Size(96, 13);
+            this.dictionaryLabel.TabIndex = 7;
+            this.dictionaryLabel.Text = "Dictionaries to Use";
             // 
             // refreshButton
             // 
@@ -162,7 +162,7 @@ namespace CATScanner
             this.MaximumSize = new System.Drawing.Size(566, 460);
             this.MinimumSize = new System.Drawing.Size(566, 460);
             this.Controls.Add(this.refreshButton);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.dictionaryLabel);
             this.Controls.Add(this.dictionarySelectionBox);
             this.Controls.Add(this.stopButton);
             this.Controls.Add(this.selectionLabel);
