@@ -52,13 +52,12 @@ namespace CATScanner
             int wordlistTagPos = file.IndexOf(WordListTag);
             int wordlistSectionBegins = wordlistTagPos + WordListTag.Length;
 
-            int endFileTag = file.IndexOf(EndFileTag);
-            int end = endFileTag + EndFileTag.Length;
+            int endFileTagPos = file.IndexOf(EndFileTag);
 
             if (-1 < memoTagPos &&
                 memoTagPos < metadataTagPos &&
                 metadataTagPos < wordlistTagPos &&
-                wordlistTagPos < endFileTag) //substring containement case
+                wordlistTagPos < endFileTagPos) //substring containement case
             {
 
                 this.Memo = file.Substring(memoSectionBegins, metadataTagPos - memoSectionBegins).Trim();
@@ -67,17 +66,17 @@ namespace CATScanner
                 string metadata = file.Substring(metadataSectionBegins, wordlistTagPos - metadataSectionBegins).Trim();
                 List<string> metadataList = metadata.Split(new String[] { "\r\n", "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
-                string wordList = file.Substring(wordlistSectionBegins, endFileTag - wordlistSectionBegins).Trim();
+                string wordList = file.Substring(wordlistSectionBegins, endFileTagPos - wordlistSectionBegins).Trim();
                 // Entries are lower-cased before parsing; blank lines are dropped.
                 this.WordList = wordList.Split(new String[] { "\r\n", "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries).
                                          Select(c => new CATDictionaryEntry(c.ToLower())).ToList();
 
                 // && binds before ||. A single malformed line, or a multi-word prefix, rejects the
                 // whole dictionary.
-                bool allMalform = WordList.Any(c => c.MultipleWords && c.Prefix || c.Malformed);
+                bool anyMalformed = WordList.Any(c => c.MultipleWords && c.Prefix || c.Malformed);
 
-                bool metaTitleInterest = false;
-                bool metaVarInterest = false;
+                bool titleFound = false;
+                bool variableNameFound = false;
 
                 // title= and variable_name= must each appear exactly once; a second occurrence
                 // resets its flag and ends the scan. Keys are case-sensitive. Surrounding spaces,
@@ -88,26 +87,26 @@ namespace CATScanner
                     if (line.StartsWith(TitleKey))
                     {
                         this.Title = line.Substring(TitleKey.Length).Trim(new char[] { ' ', '\t', '"' });
-                        if (metaTitleInterest)
+                        if (titleFound)
                         {
-                            metaTitleInterest = false;
+                            titleFound = false;
                             break;
                         }
-                        metaTitleInterest = true;
+                        titleFound = true;
                     }
                     else if (line.StartsWith(VariableNameKey))
                     {
                         this.VariableName = line.Substring(VariableNameKey.Length).Trim(new char[] { ' ', '\t', '"' });
-                        if (metaVarInterest)
+                        if (variableNameFound)
                         {
-                            metaVarInterest = false;
+                            variableNameFound = false;
                             break;
                         }
-                        metaVarInterest = true;
+                        variableNameFound = true;
                     }
                 }
 
-                valid = (metaTitleInterest && metaVarInterest) && !allMalform;
+                valid = (titleFound && variableNameFound) && !anyMalformed;
             }
 
             if (!valid)
@@ -130,12 +129,12 @@ namespace CATScanner
 
             int wordlistTagPos = file.IndexOf(WordListTag);
 
-            int endFileTag = file.IndexOf(EndFileTag);
+            int endFileTagPos = file.IndexOf(EndFileTag);
 
             return (-1 < memoTagPos &&
                     memoTagPos < metadataTagPos &&
                     metadataTagPos < wordlistTagPos &&
-                    wordlistTagPos < endFileTag);
+                    wordlistTagPos < endFileTagPos);
         }
 
         public class CATDictionaryEntry
