@@ -141,28 +141,28 @@ namespace CATScanner
 
             // A word matches if any of the untrimmed, front-trimmed, back-trimmed or fully trimmed
             // forms match.
-            string word2 = trimPuncFront ? TrimFrontPunctuation(word) : word;
-            string word3 = trimPuncBack ? TrimBackPunctuation(word) : word;
-            string word4 = (trimPuncFront == true && trimPuncBack == true) ? TrimBackPunctuation(TrimFrontPunctuation(word)) : word;
+            string frontTrimmed = trimPuncFront ? TrimFrontPunctuation(word) : word;
+            string backTrimmed = trimPuncBack ? TrimBackPunctuation(word) : word;
+            string bothTrimmed = (trimPuncFront == true && trimPuncBack == true) ? TrimBackPunctuation(TrimFrontPunctuation(word)) : word;
 
             bool ret = false;
 
             switch (mode)
             {
                 case CheckMode.Exact:
-                    ret = word == entry || word2 == entry || word3 == entry || word4 == entry;
+                    ret = word == entry || frontTrimmed == entry || backTrimmed == entry || bothTrimmed == entry;
                     break;
                 case CheckMode.Prefix:
-                    ret = word.StartsWith(entry) || word2.StartsWith(entry) || word3.StartsWith(entry) || word4.StartsWith(entry);
+                    ret = word.StartsWith(entry) || frontTrimmed.StartsWith(entry) || backTrimmed.StartsWith(entry) || bothTrimmed.StartsWith(entry);
                     break;
                 case CheckMode.Suffix:
-                    ret = word.EndsWith(entry) || word2.EndsWith(entry) || word3.EndsWith(entry) || word4.EndsWith(entry);
+                    ret = word.EndsWith(entry) || frontTrimmed.EndsWith(entry) || backTrimmed.EndsWith(entry) || bothTrimmed.EndsWith(entry);
                     break;
                 case CheckMode.Contains://also checks that letters don't come directly before or after
-                    ret = ValidContains(word, entry, true, true) || ValidContains(word2, entry, true, true) || ValidContains(word3, entry, true, true) || ValidContains(word4, entry, true, true);
+                    ret = ValidContains(word, entry, true, true) || ValidContains(frontTrimmed, entry, true, true) || ValidContains(backTrimmed, entry, true, true) || ValidContains(bothTrimmed, entry, true, true);
                     break;
                 case CheckMode.ContainsPlus://also checks that letters don't come directly before
-                    ret = ValidContains(word, entry, true, false) || ValidContains(word2, entry, true, false) || ValidContains(word3, entry, true, false) || ValidContains(word4, entry, true, false);
+                    ret = ValidContains(word, entry, true, false) || ValidContains(frontTrimmed, entry, true, false) || ValidContains(backTrimmed, entry, true, false) || ValidContains(bothTrimmed, entry, true, false);
                     break;
             }
 
