@@ -126,9 +126,9 @@ namespace CATScanner
                     // Only files directly in the folder are taken, not subfolders. EndsWith is
                     // case-sensitive, so "NOTES.TXT" is skipped.
                     this.FileNames = System.IO.Directory.GetFiles(dir)
-                                            .Where(c => c.EndsWith(".txt")).ToList<String>();
+                                            .Where(c => c.EndsWith(".txt")).ToList();
 
-                    this.selectedFiles.Items.AddRange(this.FileNames.ToArray<System.Object>());
+                    this.selectedFiles.Items.AddRange(this.FileNames.ToArray());
                     
                 }
                 catch (Exception ex)
@@ -161,8 +161,8 @@ namespace CATScanner
                     Stream file = dialog.OpenFile();
                     if (file != null)
                     {
-                        this.FileNames = dialog.FileNames.ToList<string>();
-                        this.selectedFiles.Items.AddRange(this.FileNames.ToArray<System.Object>());
+                        this.FileNames = dialog.FileNames.ToList();
+                        this.selectedFiles.Items.AddRange(this.FileNames.ToArray());
                     }
                     file.Close();
                 }
@@ -267,7 +267,7 @@ namespace CATScanner
         }
 
         /// <summary>
-        /// Notfies the user that the text analysis has finished.
+        /// Notifies the user that the word list generation has finished.
         /// </summary>
         private void CompleteGeneration()
         {
@@ -335,18 +335,18 @@ namespace CATScanner
             // A fresh set per run, so words from an earlier run do not carry over.
             this.CommonWords = new SortedSet<string>();
             string currentFileContent;
-            foreach (string FileName in FileNames)
+            foreach (string fileName in FileNames)
             {
                 
                 if (!this.StopFlag)
                 {
-                    WriteLine("Generating from " + Path.GetFileName(FileName) + "...");
+                    WriteLine("Generating from " + Path.GetFileName(fileName) + "...");
                     // Lets a Stop click be handled before the next file is read.
                     System.Windows.Forms.Application.DoEvents();
 
                     try
                     {
-                        currentFileContent = File.ReadAllText(FileName);
+                        currentFileContent = File.ReadAllText(fileName);
                         AddCommonWordsFromFile(currentFileContent);
                         // A file interrupted by Stop gets no " DONE" mark.
                         if (!this.StopFlag)
@@ -397,13 +397,13 @@ namespace CATScanner
         {
             // These end checks short-circuit before index - 1 or index + 1 is read, so neither
             // goes out of range.
-            bool commonBeginning = index == 0;
-            bool commonEnd = index == file.Count()-1;
+            bool atBeginning = index == 0;
+            bool atEnd = index == file.Count()-1;
             
             //Some hyphens hit the index -1 in these statements
             Boolean surroundedByLetters =
-                !commonBeginning &&
-                !commonEnd &&
+                !atBeginning &&
+                !atEnd &&
                 (Char.IsLetter(file[index - 1]) &&
                  Char.IsLetter(file[index + 1]));
             return surroundedByLetters;
