@@ -10,7 +10,7 @@ using CATScanner.Properties;
 namespace CATScanner
 {
     /// <summary>
-    /// The main form for the application.
+    /// The Computer-Aided Text Analysis tool.
     /// </summary>
     public class TextAnalysisForm : Form
     {
@@ -222,11 +222,10 @@ namespace CATScanner
         private void GenerateTemplateDictionary(object sender, EventArgs e)
         {
             var assembly = GetType().Assembly;
-            var dictionaryFile = TemplateDictionary;
-            var dictionarySavePath = Path.Combine(DictionaryDirectory, dictionaryFile);
+            var dictionarySavePath = Path.Combine(DictionaryDirectory, TemplateDictionary);
             try
             {
-                using (var dictionaryFileStream = assembly.GetManifestResourceStream("CATScanner.Dictionaries." + TemplateDictionary))
+                using (var dictionaryFileStream = assembly.GetManifestResourceStream(DictionaryFolder + "." + TemplateDictionary))
                 // File.Create overwrites any template already in the folder. An empty
                 // DictionaryDirectory makes the path relative to the current directory.
                 using (var fileStream = File.Create(dictionarySavePath))
@@ -380,9 +379,8 @@ namespace CATScanner
             var resources = assembly.GetManifestResourceNames().Where(c => c.StartsWith(DictionaryFolder));
             foreach (var dictionaryFile in resources)
             {
-                // The removed prefix has the same text as DictionaryFolder plus the dot. For
-                // example, "CATScanner.Dictionaries.Foo.dict" becomes "Foo.dict".
-                var nameOnly = dictionaryFile.Remove(0, "CATScanner.Dictionaries.".Count()); // file name without folder hierarchy
+                // For example, "CATScanner.Dictionaries.Foo.dict" becomes "Foo.dict".
+                var nameOnly = dictionaryFile.Remove(0, (DictionaryFolder + ".").Length); // file name without folder hierarchy
                 var dictionarySavePath = Path.Combine(path, nameOnly);
                 // Existing files are never overwritten, so a user's edits survive. The template is
                 // installed only through GenerateTemplateDictionary.
@@ -406,7 +404,7 @@ namespace CATScanner
             var missing = false;
             foreach (var dictionaryFile in resources)
             {
-                var nameOnly = dictionaryFile.Remove(0, "CATScanner.Dictionaries.".Count()); // file name without folder hierarchy
+                var nameOnly = dictionaryFile.Remove(0, (DictionaryFolder + ".").Length); // file name without folder hierarchy
                 var dictionarySavePath = Path.Combine(path, nameOnly);
                 // This must use the same rule as InstallDefaultDictionaries. Otherwise the prompt
                 // could keep appearing after an install, or fail to appear when files are missing.
