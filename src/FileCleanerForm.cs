@@ -462,10 +462,9 @@ namespace CATScanner
             {
                 foreach (string fileName in this.FileNames)
                 {
-                    string filePath = fileName;
-                    string directory = Path.GetDirectoryName(filePath);
+                    string directory = Path.GetDirectoryName(fileName);
                     string backupDir = Path.Combine(directory, "Backup");
-                    string selectedFileName = Path.GetFileNameWithoutExtension(filePath);
+                    string selectedFileName = Path.GetFileNameWithoutExtension(fileName);
 
                     this.WriteLine("Restoring " + selectedFileName + "...");
 
@@ -503,8 +502,7 @@ namespace CATScanner
                 this.WriteLine("Deleting Backup Folder...");
                 foreach (string fileName in this.FileNames)
                 {
-                    string filePath = fileName;
-                    string directory = Path.GetDirectoryName(filePath);
+                    string directory = Path.GetDirectoryName(fileName);
                     string backupDir = Path.Combine(directory, "Backup");
 
                     if (Directory.Exists(backupDir))
